@@ -105,12 +105,14 @@ namespace LorvaNo.Tools.CANFi.Common.Tests
         public void RefreshReportsKnownDeviceAgain()
         {
             using (var first = NewDevice())
+            using (var second = NewDevice())
             {
                 SendBeacon(first, "Bench A");
                 Assert.NotNull(NextReported());
 
+                //A device not known yet is not reported while paused
                 _Discoverer.Pause();
-                SendBeacon(first, "Bench A");
+                SendBeacon(second, "Bench B");
                 Assert.Null(NextReported(500));
 
                 _Discoverer.Refresh();
