@@ -260,7 +260,8 @@ namespace LorvaNo.Tools.CANFi.ToolSuite.View_Models
                 // is left unchanged.
                 var selectedDevice = (CANFiDeviceVM)parm;
                 _trace.TraceInformation("Creating a new workspace for device {0}", (selectedDevice).DisplayName);
-                CreateNewWorkspace(selectedDevice);
+                //A view model of its own, since closing the workspace disposes it
+                CreateNewWorkspace(new CANFiDeviceVM(selectedDevice.Device, Application.Current.Dispatcher));
                 StatusBarMessage = string.Format("{0} selected.", selectedDevice.DisplayName);
             }
         }
