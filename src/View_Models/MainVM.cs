@@ -78,8 +78,7 @@ namespace LorvaNo.Tools.CANFi.ToolSuite.View_Models
         {
             //Show the title and version in the title bar
             Assembly assy = Assembly.GetEntryAssembly();
-            object[] customAttributes = assy.GetCustomAttributes(true);
-            AssemblyDescriptionAttribute desc = ((AssemblyDescriptionAttribute)(assy.GetCustomAttributes(typeof(AssemblyDescriptionAttribute), false)[0]));
+            AssemblyDescriptionAttribute desc = (AssemblyDescriptionAttribute)assy.GetCustomAttributes(typeof(AssemblyDescriptionAttribute), false)[0];
             AssemblyName name = assy.GetName();
 
             //Title and Version Number
@@ -259,7 +258,7 @@ namespace LorvaNo.Tools.CANFi.ToolSuite.View_Models
                 // A command parameter that is not a CANFiDeviceVM is ignored, and the status bar
                 // is left unchanged.
                 var selectedDevice = (CANFiDeviceVM)parm;
-                _trace.TraceInformation("Creating a new workspace for device {0}", (selectedDevice).DisplayName);
+                _trace.TraceInformation("Creating a new workspace for device {0}", selectedDevice.DisplayName);
                 //A view model of its own, since closing the workspace disposes it
                 CreateNewWorkspace(new CANFiDeviceVM(selectedDevice.Device, Application.Current.Dispatcher));
                 StatusBarMessage = string.Format("{0} selected.", selectedDevice.DisplayName);
