@@ -23,7 +23,7 @@ namespace LorvaNo.Tools.CANFi.ToolSuite
         {
             //Initialize the trace object
             _trace = new TraceSource("AppTraceSrc");
-            _trace.TraceInformation("==== Application started {0} ====", System.DateTime.Now.ToString());
+            _trace.TraceInformation("==== Application started {0} ====", DateTime.Now.ToString());
             _trace.TraceInformation("OS Version: {0}, (64Bit={1})", Environment.OSVersion, Environment.Is64BitOperatingSystem);
             // Flushed at once so the start lines reach the log even if the process ends abruptly.
             _trace.Flush();
@@ -47,7 +47,7 @@ namespace LorvaNo.Tools.CANFi.ToolSuite
             Application.Current.Exit -= Current_Exit;
 
             //Record the application exit
-            _trace.TraceInformation("==== Application exited {0} ====", System.DateTime.Now.ToString());
+            _trace.TraceInformation("==== Application exited {0} ====", DateTime.Now.ToString());
             _trace.Flush();
         }
 
